@@ -1,5 +1,6 @@
 using ALVIVIK.Controls;
 using ALVIVIK.General;
+using ALVIVIK.Utility;
 using SolmeLin.Models;
 using SolmeLin.Views;
 using System;
