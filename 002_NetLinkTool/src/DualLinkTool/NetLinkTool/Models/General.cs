@@ -24,12 +24,12 @@ namespace SolmeLin.Models
             return GetSystemMetrics(SM_TABLETPC);
         }
         /// <summary>
-        /// SM_TABLETPC 为 0 时返回 true
+        /// SM_TABLETPC 不为 0 时返回 true
         /// </summary>
         /// <returns></returns>
         public static bool IsTabletPC()
         {
-            return GetMetrics() == 0 ? true : false;
+            return GetMetrics() != 0 ? true : false;
         }
         #endregion SM_TABLET
     }
