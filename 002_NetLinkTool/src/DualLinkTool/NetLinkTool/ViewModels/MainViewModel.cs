@@ -620,7 +620,10 @@ namespace SolmeLin.ViewModels
             try
             {
                 thread_run = true;
-                rcv_cmdList.Add(new CMD { SW = PortName });
+                lock (rcv_cmdList)
+                {
+                    rcv_cmdList.Add(new CMD { SW = PortName });
+                }
             }
             catch
             {
@@ -632,7 +635,10 @@ namespace SolmeLin.ViewModels
             try
             {
                 thread_run = true;      //这里不能是false  如果是false的话刚加进去的命令还来不及处理就会停止线程
-                rcv_cmdList.Add(new CMD { SW = "Close" });
+                lock (rcv_cmdList)
+                {
+                    rcv_cmdList.Add(new CMD { SW = "Close" });
+                }
             }
             catch
             {
