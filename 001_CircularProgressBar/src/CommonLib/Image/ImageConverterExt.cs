@@ -60,7 +60,7 @@ namespace ALVIVIK.Converter
             catch
             {
                 //尝试URI
-                return UriToImageSource(new Uri(source));
+                return UriToImageSource(new Uri(source, UriKind.RelativeOrAbsolute));
             }
 
             return bitmap;
