@@ -100,7 +100,7 @@ namespace ALVIVIK.Converter
                 if (s > 0)
                 {
                     r++;
-                    Val *= 10;
+                    Val = Math.Round(Val * 10, 10);
                 }
             } while (s > 0);
             return r;
