@@ -393,7 +393,7 @@ namespace SolmeLin.ViewModels
         /// <summary>
         /// 获取计算机上的所有串口号
         /// </summary>
-        private List<string> GetLocalProts()
+        private List<string> GetLocalPorts()
         {
             List<string> defcomlist = SerialPort.GetPortNames().ToList();
 
@@ -467,7 +467,7 @@ namespace SolmeLin.ViewModels
         /// <returns></returns>
         public List<string> GetOtherPort(List<string> pList)
         {
-            List<string> strarr = GetHarewareInfo(HardwareEnum.Win32_PnPEntity, "Name").ToList();
+            List<string> strarr = GetHardwareInfo(HardwareEnum.Win32_PnPEntity, "Name").ToList();
             strarr = strarr.FindAll(x => x.Contains("COM"));
 
             List<string> comlist = new List<string>();
@@ -506,7 +506,7 @@ namespace SolmeLin.ViewModels
         /// <param name="hardType">获取类型</param>
         /// <param name="propKey">通过哪个属性查询</param>
         /// <returns></returns>
-        private string[] GetHarewareInfo(HardwareEnum hardType, string propKey)
+        private string[] GetHardwareInfo(HardwareEnum hardType, string propKey)
         {
             List<string> strs = new List<string>();
             try
@@ -607,7 +607,7 @@ namespace SolmeLin.ViewModels
 
         private void GetAllPortName()
         {
-            List<string> curportlist = GetLocalProts();
+            List<string> curportlist = GetLocalPorts();
             PortList.Clear();
             foreach (string item in curportlist)
             {
