@@ -33,10 +33,10 @@ namespace SolmeLin
 
                 foreach (object obj in modelType.GetCustomAttributes(typeof(ViewAttribute), false))
                 {
-                    ViewAttribute obj2 = obj as ViewAttribute;
-                    if (obj2 != null && context != null && obj2.Context.ToString() == context.ToString())
+                    ViewAttribute attribute = obj as ViewAttribute;
+                    if (attribute != null && context != null && attribute.Context.ToString() == context.ToString())
                     {
-                        entity = obj2;
+                        entity = attribute;
                         break;
                     }
                 }

@@ -241,8 +241,8 @@ namespace SolmeLin.ViewModels
         private string JudgeBaudError(string baud)
         {
             string res = baud;
-            int gg = int.Parse(baud);
-            if (gg > 9600 && gg < 10000)
+            int baudValue = int.Parse(baud);
+            if (baudValue > 9600 && baudValue < 10000)
             {
                 res = "9600";
             }
@@ -485,12 +485,12 @@ namespace SolmeLin.ViewModels
                     int length = item.LastIndexOf(")") - startIndex;
                     if (length == 4 || length == 5)
                     {
-                        var cc = item.Substring(startIndex, length);
+                        var comName = item.Substring(startIndex, length);
 
-                        if (int.TryParse(cc.Substring(3), out int _))
+                        if (int.TryParse(comName.Substring(3), out int _))
                         {
-                            if (!pList.Contains(cc))
-                                comlist.Add(cc);
+                            if (!pList.Contains(comName))
+                                comlist.Add(comName);
                         }
                     }
                 }
