@@ -84,8 +84,7 @@ namespace ALVIVIK.Converter
         }
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
         {
-            var regs = new object[2];
-            return regs;
+            return new object[2];
         }
         private int GetValuedecimals(Double Increment)
         {

@@ -29,7 +29,7 @@ namespace SolmeLin.Models
         /// <returns></returns>
         public static bool IsTabletPC()
         {
-            return GetMetrics() != 0 ? true : false;
+            return GetMetrics() != 0;
         }
         #endregion SM_TABLET
     }

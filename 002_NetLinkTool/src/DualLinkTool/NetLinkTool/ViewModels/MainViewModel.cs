@@ -142,7 +142,7 @@ namespace SolmeLin.ViewModels
 
 
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
                     }
 
@@ -229,7 +229,7 @@ namespace SolmeLin.ViewModels
                                 NETID = bklist[4].TrimStart('0');
                                 POWER = bklist[5];
                             }
-                            catch (Exception ex)
+                            catch (Exception)
                             {
                             }
                         }));
@@ -447,7 +447,7 @@ namespace SolmeLin.ViewModels
             List<string> otherlist = GetOtherPort(comlist);
             if (otherlist.Count > 0)
             {
-                comlist.AddRange(otherlist.ToArray());
+                comlist.AddRange(otherlist);
             }
 
             comlist.Sort();
@@ -725,7 +725,6 @@ namespace SolmeLin.ViewModels
         #region 写入按钮
         public void BtnWrite_Click(object sender, RoutedEventArgs e)
         {
-            var targetElement = e.OriginalSource;
             if (!Models.General.IsTabletPC())
             {
                 CustomMessageBox.Show(Hwnd.GetWindowByUI(sender), Strings.GetAppResourceByName("Lng_Msg_03"), Strings.GetAppResourceByName("Msg_Warning"), MessageBoxButton.OKCancel, MessageBoxImage.None,
